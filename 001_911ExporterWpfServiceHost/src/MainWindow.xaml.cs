@@ -8,6 +8,8 @@ using System.ServiceModel.Discovery;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
+using System.Xml;
+using System.Xml.Serialization;
 using Microsoft.Win32;
 using _911Exporter.WpfServiceHost.ApolloType.OpcDa;
 using _911Exporter.WpfServiceHost.Service;
@@ -282,8 +284,32 @@ namespace _911Exporter.WpfServiceHost
             }
         }
 
+        /// <summary>
+        /// Writes the translated OPC DA sources, with their items and alarms, and the iFIX blocks
+        /// beside the mdb, under its name with the extension .xml.
+        /// </summary>
         private void GenerateXmlFile( object sender, MouseButtonEventArgs e )
         {
+            try
+            {
+                xml = Path.ChangeExtension( mdb, ".xml" );
+                using( var writer = XmlWriter.Create( xml, new XmlWriterSettings { Indent = true } ) )
+                {
+                    writer.WriteStartElement( "Export" );
+                    new XmlSerializer( typeof( List<Source> ) ).Serialize( writer, _SourcesOpcda );
+                    new XmlSerializer( typeof( List<Block> ) ).Serialize( writer, _IFIXBlocks );
+                    writer.WriteEndElement();
+                }
+                StatusText.Text = "Export written to XML file";
+                DetailText.Text = xml;
+            }
+            catch( Exception ex )
+            {
+                StatusText.Text = "Failure writing XML file";
+                DetailText.Text = ex.Message;
+            }
+            StatusText.UpdateLayout();
+            DetailText.UpdateLayout();
         }
     }
 }

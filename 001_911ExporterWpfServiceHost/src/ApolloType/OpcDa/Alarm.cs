@@ -21,7 +21,7 @@ namespace _911Exporter.WpfServiceHost.ApolloType.OpcDa
         /// With EmitDefaultValue false, a severity of 0 (an unmapped priority) is left out of the
         /// output.
         /// </summary>
-        [DefaultValue(""), DataMember(Order = 3, EmitDefaultValue = false)]
+        [DefaultValue(0), DataMember(Order = 3, EmitDefaultValue = false)]
         public uint Severity { get; set; }
 
         /// <summary>
