@@ -179,11 +179,11 @@ namespace Mobile_911_Bridge
 
         /// <summary>
         /// Settles the server version once and caches it in Program.ServerType. A false return
-        /// leaves it NotSet, so the next call tries again.
+        /// leaves it Unknown, so the next call tries again.
         /// </summary>
         private bool SetServerType()
         {
-            if (Program.ServerType == Program.ServerTypes.NotSet)
+            if (Program.ServerType == Program.ServerTypes.Unknown)
             {
                 if (Program.CurrentSettings.UseDiscovery)
                 {
