@@ -8,16 +8,19 @@ namespace _911Exporter.WpfServiceHost
     {
         /// <summary>
         /// Lazily yields each row as a new array, so the reader must stay open until the caller
-        /// finishes enumerating.
+        /// finishes enumerating; the reader is disposed when the enumeration ends.
         /// </summary>
         public static IEnumerable<object[]> DataRecord(this OdbcDataReader source)
         {
             if (source == null) throw new ArgumentNullException("source");
-            while (source.Read())
+            using (source)
             {
-                var row = new object[source.FieldCount];
-                source.GetValues(row);
-                yield return row;
+                while (source.Read())
+                {
+                    var row = new object[source.FieldCount];
+                    source.GetValues(row);
+                    yield return row;
+                }
             }
         }
 

@@ -33,10 +33,12 @@ namespace _911Exporter.WpfServiceHost
         }
 
         /// <summary>
-        /// A missing file only updates the status text; the lists keep whatever they already held.
+        /// A missing file only updates the status text. Sources are emptied first, so a later load
+        /// keeps none of an earlier one's; the other lists keep whatever they already held.
         /// </summary>
         public void LoadMdb(string targetMdb)
         {
+            _Access.Clear();
             if (File.Exists(targetMdb))
             {
                 var mdbConnectionTemplate = "Driver={0};Dbq={1};";
@@ -126,8 +128,8 @@ namespace _911Exporter.WpfServiceHost
                 "ON",
                 "[DDE].[szAccess Name] = [Source Types].[szAccess Name];"
             });
-            var dataReader = command.ExecuteReader();
-            ProcessAccessResults(dataReader);
+            using (var dataReader = command.ExecuteReader())
+                ProcessAccessResults(dataReader);
 
         }
 

@@ -64,7 +64,7 @@ namespace _911Exporter.WpfServiceHost.Service
                 return new List<Item>();
 
             // The count is clipped to what remains, e.g. 10 items, index 8, count 5 gives 2 items.
-            if( index + count > source.Items.Count )
+            if( count > source.Items.Count - index )
                 count = source.Items.Count - index;
 
             // A negative index or count still makes GetRange throw.
@@ -97,7 +97,7 @@ namespace _911Exporter.WpfServiceHost.Service
             if( index >= _mainWindow._IFIXBlocks.Count )
                 return new List<Block>();
 
-            if( index + count > _mainWindow._IFIXBlocks.Count )
+            if( count > _mainWindow._IFIXBlocks.Count - index )
                 count = _mainWindow._IFIXBlocks.Count - index;
 
             return _mainWindow._IFIXBlocks.GetRange( index, count );

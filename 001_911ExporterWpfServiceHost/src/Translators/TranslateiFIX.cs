@@ -17,10 +17,9 @@ namespace _911Exporter.WpfServiceHost.Translators
             // result is an empty list, never null.
             if( readMdb._Access.Count > 0 )
             {
-                // Each matching access name replaces the list, so when several access names match,
-                // only the blocks of the last one are returned.
+                // The blocks of every matching access name are added in source order.
                 foreach( var access in readMdb._Access.Where( o => o.SourceType == "FIX Remote Alarm" ) )
-                    blocks = GetAllBlocks( access.AccessName, readMdb );
+                    blocks.AddRange( GetAllBlocks( access.AccessName, readMdb ) );
             }
 
             return blocks;

@@ -23,10 +23,9 @@ namespace _911Exporter.WpfServiceHost.WIN911Type
         {
             get
             {
-                // Characters 1 to 8 are parsed before the source type is checked, so any name
-                // shorter than 9 characters throws; a non-numeric slice gives 0.
-                int.TryParse(AccessName.Substring(1, 8), out var updateRate);
-                return SourceType == "OPC Data Server" 
+                // Characters 1 to 8 are parsed only for OPC Data Server sources; a non-numeric
+                // slice gives 0, as does any other source type.
+                return SourceType == "OPC Data Server" && int.TryParse(AccessName.Substring(1, 8), out var updateRate)
                     ? updateRate 
                     : 0;
             }
