@@ -78,8 +78,15 @@ namespace _911Health
                 ArrayList values = new ArrayList();
                 values.Add(itemValue);
 
-                opcDaServer.Write((Opc.Da.ItemValue[])values.ToArray(typeof(Opc.Da.ItemValue)));
-                opcDaServer.Disconnect();
+                // A failed write still disconnects, so the next tick can connect again.
+                try
+                {
+                    opcDaServer.Write((Opc.Da.ItemValue[])values.ToArray(typeof(Opc.Da.ItemValue)));
+                }
+                finally
+                {
+                    opcDaServer.Disconnect();
+                }
             }
         }
 
@@ -132,6 +139,8 @@ namespace _911Health
         private static void MonitorHealthEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
             MonitorHealth();
+            // The next tick is counted from the end of this check, so checks never overlap.
+            stateTimer.Start();
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -149,7 +158,7 @@ namespace _911Health
                 MonitorHealth();
                 stateTimer = new System.Timers.Timer(10000);
                 stateTimer.Elapsed += new System.Timers.ElapsedEventHandler(MonitorHealthEvent);
-                stateTimer.AutoReset = true;
+                stateTimer.AutoReset = false;
                 stateTimer.Start();
             }
             catch (Exception Ex)
