@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.ServiceModel.Configuration;
 using System.Text.RegularExpressions;
@@ -16,10 +18,18 @@ namespace Tests
     {
         const string Exe = "Mobile_911_Bridge_Inbound.exe";
 
+        static string Address
+        {
+            get
+            {
+                var config = ConfigurationManager.OpenExeConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Exe));
+                return ServiceModelSectionGroup.GetSectionGroup(config).Services.Services[0].Host.BaseAddresses[0].BaseAddress;
+            }
+        }
+
         static IPelnoviaBridge Connect()
         {
-            var config = ConfigurationManager.OpenExeConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Exe));
-            string address = ServiceModelSectionGroup.GetSectionGroup(config).Services.Services[0].Host.BaseAddresses[0].BaseAddress;
+            string address = Address;
             var factory = new ChannelFactory<IPelnoviaBridge>(new BasicHttpBinding(), address);
             IPelnoviaBridge bridge = null;
             // The host opens on the service's worker thread, after the start has returned.
@@ -43,6 +53,22 @@ namespace Tests
                 service.Terminate();
                 Assert.Contains("Mobile911BridgeWCFHostService Started", service.EventLog);
                 Assert.Contains("Mobile911BridgeWCFHostService Stopped", service.EventLog);
+            }
+        }
+
+        [Fact]
+        public void LogsAHostThatCannotOpen()
+        {
+            var taken = new TcpListener(IPAddress.Loopback, new Uri(Address).Port);
+            taken.Start();
+            try
+            {
+                using (var service = RunningProgram.Service(Exe))
+                    service.WaitForLog("Mobile911BridgeWCFHostService failed: ");
+            }
+            finally
+            {
+                taken.Stop();
             }
         }
 

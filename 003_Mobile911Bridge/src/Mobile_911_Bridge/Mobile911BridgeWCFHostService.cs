@@ -23,8 +23,8 @@ namespace Mobile_911_Bridge
             if (_worker != null)
                 _worker = null;
 
-            // The host is opened on a worker thread so OnStart returns quickly. Open errors raised
-            // there are not seen by the service controller.
+            // The host is opened on a worker thread so OnStart returns quickly. An open error
+            // raised there is logged when the worker completes, and stops the service.
             _worker = new BackgroundWorker();
             _worker.DoWork += ((object o, DoWorkEventArgs e) =>
                 {
@@ -36,13 +36,25 @@ namespace Mobile_911_Bridge
                     serviceHost = new ServiceHost(typeof(Mobile911BridgeWCFService), new Uri[0]);
                     serviceHost.Open();
                 });
+            _worker.RunWorkerCompleted += ((object o, RunWorkerCompletedEventArgs e) =>
+                {
+                    if (e.Error == null)
+                        return;
+                    Program.EventLog.WriteEntry("Mobile911BridgeWCFHostService failed: " + e.Error.Message, EventLogEntryType.Error);
+                    // A host that failed to open is faulted, and only Abort releases it.
+                    if (serviceHost != null)
+                        serviceHost.Abort();
+                    serviceHost = null;
+                    Stop();
+                });
             _worker.RunWorkerAsync();
         }
 
         protected override void OnStop()
         {
-            // Stop only closes the host. If the worker has not opened it yet, this check skips the
-            // close.
+            // Stop only closes the host, once the worker has finished opening it.
+            while (_worker != null && _worker.IsBusy)
+                System.Threading.Thread.Sleep(100);
             if (serviceHost != null)
             {
                 serviceHost.Close();
