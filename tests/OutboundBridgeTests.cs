@@ -111,26 +111,26 @@ namespace Tests
         }
 
         /// <summary>
-        /// The request-level errors leave the server type settled; every other error unsettles it.
+        /// A refused request leaves the server type settled; only a failure of the server unsettles it.
         /// </summary>
         [Theory]
-        [InlineData("", "The request appears empty", true)]
-        [InlineData(" \t\0\0", "The request appears empty", true)]
-        [InlineData("<eventMessage>", "The request could not be parsed.", true)]
-        [InlineData("<testServer/>", "The request could not be parsed.", true)]
-        [InlineData("<x:testServer xmlns:x='urn:x'>now</x:testServer>", "The request is not recognized", true)]
-        [InlineData("<eventMessage><id>7</id></eventMessage>", "The element address is required", false)]
-        [InlineData("<eventMessage><address/><id/><body/><active>1</active></eventMessage>", "The element active must be a bool", false)]
-        [InlineData("<errorResponse><address/><description/><type>error</type></errorResponse>", "The element errorType must be one of {Error, Informational, Standby}", false)]
-        [InlineData("<healthResponse><address/><status/><type>Fine</type></healthResponse>", "The element healthResponseType must be one of {Error, OK, Standby}", false)]
-        [InlineData("<reportResponse><address/><body/><reportNumber>3.5</reportNumber></reportResponse>", "The element reportNumber must be an int", false)]
-        [InlineData("<reportResponse><address/><body/><reportNumber>3</reportNumber><itemNumber>1</itemNumber></reportResponse>", "The element itemCount is required", false)]
-        public void RefusesBadRequests(string request, string error, bool staysSettled)
+        [InlineData("", "The request appears empty")]
+        [InlineData(" \t\0\0", "The request appears empty")]
+        [InlineData("<eventMessage>", "The request could not be parsed.")]
+        [InlineData("<testServer/>", "The request could not be parsed.")]
+        [InlineData("<x:testServer xmlns:x='urn:x'>now</x:testServer>", "The request is not recognized")]
+        [InlineData("<eventMessage><id>7</id></eventMessage>", "The element address is required")]
+        [InlineData("<eventMessage><address/><id/><body/><active>1</active></eventMessage>", "The element active must be a bool")]
+        [InlineData("<errorResponse><address/><description/><type>error</type></errorResponse>", "The element errorType must be one of {Error, Informational, Standby}")]
+        [InlineData("<healthResponse><address/><status/><type>Fine</type></healthResponse>", "The element healthResponseType must be one of {Error, OK, Standby}")]
+        [InlineData("<reportResponse><address/><body/><reportNumber>3.5</reportNumber></reportResponse>", "The element reportNumber must be an int")]
+        [InlineData("<reportResponse><address/><body/><reportNumber>3</reportNumber><itemNumber>1</itemNumber></reportResponse>", "The element itemCount is required")]
+        public void RefusesBadRequests(string request, string error)
         {
             Program.ServerType = Program.ServerTypes.PelnoviaService2;
 
             Assert.Equal(error, new NamedPipeProtocol().ProcessRequest(request));
-            Assert.Equal(staysSettled ? Program.ServerTypes.PelnoviaService2 : Program.ServerTypes.Unknown, Program.ServerType);
+            Assert.Equal(Program.ServerTypes.PelnoviaService2, Program.ServerType);
         }
     }
 
@@ -197,6 +197,15 @@ namespace Tests
 
             Assert.StartsWith(prefix, new NamedPipeProtocol().ProcessRequest(request));
             Assert.Equal(Program.ServerTypes.Unknown, Program.ServerType);
+        }
+
+        [Fact]
+        public void UnsettledServerTypeFailsTheRequest()
+        {
+            Bridge.Prepare();
+            Program.ServerType = Program.ServerTypes.Unknown;
+
+            Assert.Equal("Mobile-911 Server is unreachable. ", new NamedPipeProtocol().ProcessRequest(Requests.Event));
         }
     }
 }

@@ -149,7 +149,9 @@ namespace Mobile_911_Bridge
                         // client or a stop request ends the wait.
                         var asyncResult = pipeServer.BeginWaitForConnection(r => { _signal.Set(); }, null);
                         _signal.WaitOne();
-                        
+                        // After a stop no client may ever connect, so the wait is not ended.
+                        if (StopRequested) break;
+
                         pipeServer.EndWaitForConnection(asyncResult);
 
                         if (asyncResult.IsCompleted)
@@ -210,6 +212,9 @@ namespace Mobile_911_Bridge
                         }
                         catch (Exception ex)
                         {
+                            // A client that failed to open is faulted, and only Abort lets the
+                            // using end without throwing.
+                            client.Abort();
                             Program.EventLog.WriteEntry("Mobile-911 Server unavailable: " + ex.Message, EventLogEntryType.Error);
                             return false;
                         }
@@ -224,6 +229,8 @@ namespace Mobile_911_Bridge
                         catch (Exception)
                         {
                             // A server that opens but fails TestServer is treated as version 1.
+                            // The failed call may have faulted the client, so it is aborted.
+                            client.Abort();
                             Program.ServerType = Program.ServerTypes.PelnoviaService;
                             Program.EventLog.WriteEntry("Mobile-911 Server version 1 found", EventLogEntryType.Information);
                             return true;
@@ -265,8 +272,9 @@ namespace Mobile_911_Bridge
             {
                 if (!string.IsNullOrEmpty(response) && !StopRequested)
                 {
-                    // Disposing the writer also closes the pipe stream.
-                    using (StreamWriter writer = new StreamWriter(pipe))
+                    // The writer leaves the pipe open, so the caller can wait for the client to
+                    // read the reply before it disconnects.
+                    using (StreamWriter writer = new StreamWriter(pipe, new UTF8Encoding(false), 1024, true))
                     {
                         writer.AutoFlush = true;
                         writer.WriteLine(response);

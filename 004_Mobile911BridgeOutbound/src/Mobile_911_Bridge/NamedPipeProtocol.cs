@@ -95,11 +95,14 @@ namespace Mobile_911_Bridge
                     result = _errorUnrecognizedRequest;
                     break;
             }
+            // With ServerType Unknown a valid request is sent nowhere, so it fails.
+            if (result == _success && Program.ServerType == Program.ServerTypes.Unknown)
+                result = _errorServerUnreachable;
 
-            // Every result other than success and these three request-level errors resets
-            // ServerType to Unknown. The event log entry is written only when leaving a known
-            // type, so repeated failures log once.
-            if(result!=_success && result != _errorEmpty && result!=_errorParsing && result!=_errorUnrecognizedRequest)
+            // A failed call to the server and a version 1 server with discovery on reset
+            // ServerType to Unknown; request-level errors leave it. The event log entry is
+            // written only when leaving a known type, so repeated failures log once.
+            if(result.StartsWith(_errorWCFException) || result.StartsWith(_errorServerUnreachable) || result == _errorDiscoveryUnsupported)
             {
                 if(Program.ServerType != Program.ServerTypes.Unknown)
                     Program.EventLog.WriteEntry("Mobile-911 Server not found", System.Diagnostics.EventLogEntryType.Error);
@@ -167,8 +170,8 @@ namespace Mobile_911_Bridge
             bool acked;
             if (!Boolean.TryParse(ackedElement.Value, out acked)) return _errorBadAcked;
             string errorMsg;
-            // With ServerType Unknown neither branch runs, and the request reports success without
-            // sending anything.
+            // With ServerType Unknown neither branch runs, nothing is sent, and ProcessRequest
+            // answers that the server is unreachable.
             if (Program.ServerType == Program.ServerTypes.PelnoviaService)
             {
                 // A version 1 server cannot be reached through discovery, so the request is
