@@ -50,7 +50,6 @@ namespace _911Exporter.WpfServiceHost
             ini = string.Empty;
             mdb = string.Empty;
 
-            string arg = string.Empty;
             args = App.mArgs;
 
             //Exporter (mdb/ini/mdb & ini) or Discover Exporter (no args)
@@ -64,23 +63,20 @@ namespace _911Exporter.WpfServiceHost
                         break;
 
                     case 1:
-                        arg = args[0];
-                        string arg1 = arg.ToUpper();
-                        if( arg1.EndsWith( ".INI" ) ) ini = arg1;
-                        if( arg1.EndsWith( ".MDB" ) ) mdb = arg1;
+                        string path = args[0].ToUpper();
+                        if( path.EndsWith( ".INI" ) ) ini = path;
+                        if( path.EndsWith( ".MDB" ) ) mdb = path;
                         break;
 
                     case 2:
-                        arg = args[0];
-                        string arg2 = arg.ToUpper();
+                        string mdbPath = args[0].ToUpper();
                         // With two arguments whose first is not .mdb, both paths stay empty and no
                         // message is shown.
-                        if( arg2.EndsWith( ".MDB" ) )
+                        if( mdbPath.EndsWith( ".MDB" ) )
                         {
-                            mdb = arg2;
-                            arg = args[1];
-                            string arg3 = arg.ToUpper();
-                            if( arg3.EndsWith( ".INI" ) ) ini = arg3; 
+                            mdb = mdbPath;
+                            string iniPath = args[1].ToUpper();
+                            if( iniPath.EndsWith( ".INI" ) ) ini = iniPath; 
                             else
                             {
                                 ini = string.Empty;
@@ -202,8 +198,8 @@ namespace _911Exporter.WpfServiceHost
                 string iniFile;
                 if( ini.Length == 0 )
                 {
-                    const string log = @"HKEY_LOCAL_MACHINE\SOFTWARE\Specter Instruments\WIN-911 V7";
-                    string win911Path = (string)Registry.GetValue( log, "InstallPath", "" );
+                    const string win911Key = @"HKEY_LOCAL_MACHINE\SOFTWARE\Specter Instruments\WIN-911 V7";
+                    string win911Path = (string)Registry.GetValue( win911Key, "InstallPath", "" );
                     // The install path is joined to the file name with no separator, so it must
                     // already end in a backslash.
                     iniFile = win911Path + "WIN-911.ini";

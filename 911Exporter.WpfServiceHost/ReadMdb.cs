@@ -66,7 +66,7 @@ namespace _911Exporter.WpfServiceHost
                 try
                 {
                     cnn.Open();
-                    PopulateAcess(cnn);
+                    PopulateAccess(cnn);
                     if (_Access.Any())
                     {
                         PopulateDigitals(cnn);
@@ -109,7 +109,7 @@ namespace _911Exporter.WpfServiceHost
             _mainWindow.DetailText.UpdateLayout();
         }
 
-        private void PopulateAcess(OdbcConnection conn)
+        private void PopulateAccess(OdbcConnection conn)
         {
             // A closed connection returns quietly and leaves _Access empty, so the caller reports
             // that no compatible data source was found.
@@ -151,7 +151,7 @@ namespace _911Exporter.WpfServiceHost
 
             // Reused for every row and cleared once each row's text has been shown.
             var details = new StringBuilder(String.Empty, 100);
-            var flag = false;
+            var rowAdded = false;
             while (results.Read())
             {
                 // Columns are matched by alias, not by position.
@@ -179,13 +179,13 @@ namespace _911Exporter.WpfServiceHost
                         currentRow.SourceType = results.GetString(i);
                         _Access.Add(currentRow);
                         details.Append(currentRow.BeautifiedAccessName).Append(" ").Append(currentRow.ApplicationName).Append(" ").Append(currentRow.TopicName);
-                        flag = true;
+                        rowAdded = true;
                     }
                     // Shows each source as soon as it is read, then empties the buffer so the next
                     // row starts fresh.
-                    if (flag)
+                    if (rowAdded)
                     {
-                        flag = false;
+                        rowAdded = false;
                         _mainWindow.StatusText.Text = "WIN-911 Data Source Definition";
                         _mainWindow.StatusText.UpdateLayout();
                         _mainWindow.DetailText.Text = details.ToString();
@@ -204,10 +204,10 @@ namespace _911Exporter.WpfServiceHost
             UpdateStatus("Loading WIN-911 Digital Tag Definitions");
             // SELECT * is read by position, so the table's column order decides each mapping
             // below; columns 2 and 4 are not read.
-            var conMDB = new OdbcCommand("SELECT * FROM [Digital (Bitpick)];") { Connection = conn };
+            var command = new OdbcCommand("SELECT * FROM [Digital (Bitpick)];") { Connection = conn };
             // DataRecord is lazy, so the rows are read during AddRange below, after the Processing
             // status is already shown.
-            var rows = conMDB.ExecuteReader().DataRecord();
+            var rows = command.ExecuteReader().DataRecord();
             UpdateStatus("Processing WIN-911 Digital Tag Definitions");
             var digitals =
                 rows.Select(row =>
@@ -241,8 +241,8 @@ namespace _911Exporter.WpfServiceHost
             UpdateStatus("Loading WIN-911 Analog Tag Definitions");
             // Columns 2, 4, 14, 15 and 20 to 24 are skipped. The four alarms use parallel blocks:
             // descriptions 10 to 13, priorities 16 to 19, limits 25 to 28.
-            var conMDB = new OdbcCommand("SELECT * FROM [Analog];") { Connection = conn };
-            var rows = conMDB.ExecuteReader().DataRecord();
+            var command = new OdbcCommand("SELECT * FROM [Analog];") { Connection = conn };
+            var rows = command.ExecuteReader().DataRecord();
             UpdateStatus("Processing WIN-911 Analog Tag Definitions");
             var analogs =
                 rows.Select(row =>
@@ -285,8 +285,8 @@ namespace _911Exporter.WpfServiceHost
             UpdateStatus("Loading WIN-911 Watchdog Tag Definitions");
             // Column 2 is skipped. Priority is parsed as float and Timeout as int, and a null in
             // either stops the load.
-            var conMDB = new OdbcCommand("SELECT * FROM [Watchdog Timer];") { Connection = conn };
-            var rows = conMDB.ExecuteReader().DataRecord();
+            var command = new OdbcCommand("SELECT * FROM [Watchdog Timer];") { Connection = conn };
+            var rows = command.ExecuteReader().DataRecord();
             UpdateStatus("Processing WIN-911 Watchdog Tag Definitions");
             var watchdogs =
                 rows.Select(row =>
@@ -319,8 +319,8 @@ namespace _911Exporter.WpfServiceHost
             if (conn == null || conn.State != ConnectionState.Open) return;
             UpdateStatus("Loading WIN-911 Tagname Definitions");
             // TagDataType comes from column 7; columns 4 to 6 are not read.
-            var conMDB = new OdbcCommand("SELECT * FROM [Tagname];") { Connection = conn };
-            var rows = conMDB.ExecuteReader().DataRecord();
+            var command = new OdbcCommand("SELECT * FROM [Tagname];") { Connection = conn };
+            var rows = command.ExecuteReader().DataRecord();
             UpdateStatus("Processing WIN-911 Tagname Definitions");
             var tags =
                             rows.Select(row =>

@@ -34,7 +34,7 @@ namespace _911Exporter.WpfServiceHost.Service
 
             _mainWindow._SyncContext.Send( (state) =>
                 {
-                    _mainWindow.DetailText.Text = string.Format( "Client Version 1.0" );
+                    _mainWindow.DetailText.Text = "Client Version 1.0";
                 }, null );
 
             _mainWindow.StatusText.Dispatcher.Invoke( DispatcherPriority.Normal, new Action(
@@ -80,7 +80,7 @@ namespace _911Exporter.WpfServiceHost.Service
 
             _mainWindow._SyncContext.Send( (state) =>
                 {
-                    _mainWindow.DetailText.Text = string.Format( "Client Version 1.0" );
+                    _mainWindow.DetailText.Text = "Client Version 1.0";
                 }, null );
 
             _mainWindow.StatusText.Dispatcher.Invoke( DispatcherPriority.Normal, new Action(

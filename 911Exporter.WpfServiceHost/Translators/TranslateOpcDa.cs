@@ -20,14 +20,14 @@ namespace _911Exporter.WpfServiceHost.Translators
             {
                 // Only rows whose SourceType is exactly "OPC Data Server" (case-sensitive) become
                 // sources. Other rows are skipped.
-                foreach (accessType accessType in readMdb._Access.Where(o=>o.SourceType == "OPC Data Server"))
+                foreach (accessType access in readMdb._Access.Where(o=>o.SourceType == "OPC Data Server"))
                 {
                     Source source = new Source()
                     {
-                        Name = accessType.BeautifiedAccessName,
-                        Machine = (accessType.ApplicationName == "(Local Machine)") ? "localhost" : accessType.ApplicationName,
-                        Class = accessType.TopicName,
-                        Items = GetItemsForSource(accessType.AccessName, accessType.UpdateRate, readMdb)
+                        Name = access.BeautifiedAccessName,
+                        Machine = (access.ApplicationName == "(Local Machine)") ? "localhost" : access.ApplicationName,
+                        Class = access.TopicName,
+                        Items = GetItemsForSource(access.AccessName, access.UpdateRate, readMdb)
                     };
                     sources.Add(source);
                 }
@@ -142,7 +142,7 @@ namespace _911Exporter.WpfServiceHost.Translators
             List<Alarm> alarms = new List<Alarm>();
             // AlarmEnabled is text, so any value other than exactly "True" yields an empty alarm
             // list.
-            if (digital.AlarmEnabled.ToString() == "True")
+            if (digital.AlarmEnabled == "True")
             {
                 string description;
                 // OnText is preferred whenever it is non-empty. OnSound is used only when OnText

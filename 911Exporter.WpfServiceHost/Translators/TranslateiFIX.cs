@@ -121,27 +121,27 @@ namespace _911Exporter.WpfServiceHost.Translators
         private static List<State> GetDigitalStates( digitalType digital )
         {
             var states = new List<State>();
-            if( digital.AlarmEnabled.ToString() == "True" )
+            if( digital.AlarmEnabled == "True" )
             {
                 var state = new State();
                 // AlarmType "True" means alarm on the On side, so the On sound text is checked;
                 // otherwise the Off side is checked.
                 if( digital.AlarmType == "True" )
                 {
-                    if( digital.OnSound.Count() > 0 & digital.OnSound.ToString() != "CLOSED" & 
-                        digital.OnSound.ToString() != digital.OnText.ToString() )
+                    if( digital.OnSound.Count() > 0 & digital.OnSound != "CLOSED" & 
+                        digital.OnSound != digital.OnText )
                     {
                         state.AlarmState = iFIXAlarmStates.ChangeFromNormal;
-                        state.Description = digital.OnSound.ToString();
+                        state.Description = digital.OnSound;
                     }
                 }
                 else
                 {
-                    if( digital.OffSound.Count() > 0 & digital.OffSound.ToString() != "OPEN" & 
-                        digital.OffSound.ToString() != digital.OffText.ToString() )
+                    if( digital.OffSound.Count() > 0 & digital.OffSound != "OPEN" & 
+                        digital.OffSound != digital.OffText )
                     {
                         state.AlarmState = iFIXAlarmStates.ChangeFromNormal;
-                        state.Description = digital.OffSound.ToString();
+                        state.Description = digital.OffSound;
                     }
                 }
                 // The state is added even when neither condition matched, leaving a default
