@@ -60,7 +60,7 @@ namespace _911Health
         {
             if (OldStatus != NewStatus)
             {
-                Console.WriteLine("{0} status changing from {1} to {2} at {3}.", ModuleName, OldStatus.ToString(), NewStatus.ToString(), DateTime.Now);
+                Console.WriteLine("{0} status changing from {1} to {2} at {3}.", ModuleName, OldStatus, NewStatus, DateTime.Now);
                 OldStatus = NewStatus;
             }
 
@@ -131,7 +131,7 @@ namespace _911Health
             }
             catch (Exception Ex)
             {
-                Console.WriteLine("Error: " + Ex.Message.ToString() + "  " + Ex.InnerException);
+                Console.WriteLine("Error: " + Ex.Message + "  " + Ex.InnerException);
             }
         }
 
@@ -146,8 +146,6 @@ namespace _911Health
         [HandleProcessCorruptedStateExceptions]
         static void Main(string[] args)
         {
-            DateTime now = DateTime.UtcNow;
-
             Console.WriteLine("WIN-911 Health Monitor started at " + DateTime.Now + ".");
             Console.WriteLine("");
             try
@@ -163,7 +161,7 @@ namespace _911Health
             }
             catch (Exception Ex)
             {
-                Console.WriteLine("Error: " + Ex.Message.ToString() + "  " + Ex.InnerException);
+                Console.WriteLine("Error: " + Ex.Message + "  " + Ex.InnerException);
             }
 
             // Keeps the process alive while timer callbacks run on pool threads.

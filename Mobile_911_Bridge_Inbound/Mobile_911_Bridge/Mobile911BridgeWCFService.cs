@@ -124,12 +124,12 @@ namespace Mobile_911_Bridge
 
                     // Disposing the writer also disposes the pipe stream. That is harmless here
                     // because the outer using owns the same stream.
-                    using (StreamWriter stream = new StreamWriter(clientStream))
+                    using (StreamWriter writer = new StreamWriter(clientStream))
                     {
-                        stream.AutoFlush = true;
+                        writer.AutoFlush = true;
                         // AutoFlush pushes the request out before the read, or the reply read
                         // would block forever.
-                        stream.WriteLine(message);
+                        writer.WriteLine(message);
 
                         string response = ReadFromPipe(clientStream);
 

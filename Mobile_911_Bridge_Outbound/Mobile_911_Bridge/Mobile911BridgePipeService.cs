@@ -93,8 +93,8 @@ namespace Mobile_911_Bridge
  
             // OnStart must return promptly to the service controller, so the accept loop runs on
             // its own thread.
-            Thread _serviceThread = new Thread(new ThreadStart(MainLoop));
-            _serviceThread.Start();
+            Thread serviceThread = new Thread(new ThreadStart(MainLoop));
+            serviceThread.Start();
         }
  
         protected override void OnStop()
@@ -156,7 +156,7 @@ namespace Mobile_911_Bridge
 
                         if (asyncResult.IsCompleted)
                         {
-                            var requestStatus = ProcessRequest(pipeServer);
+                            ProcessRequest(pipeServer);
                             
                             // handle pipe closing
                             if (pipeServer.IsConnected)
