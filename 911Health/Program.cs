@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -30,10 +29,9 @@ namespace _911Health
 
         static double SecondsSinceUpdate(string registryKey)
         {
-            string time = "";
             DateTime updateTimeStamp;
 
-            time = (String)Registry.GetValue(RegistryRoot + registryKey, @"Time", "0001:001:00:00:00");
+            string time = (String)Registry.GetValue(RegistryRoot + registryKey, @"Time", "0001:001:00:00:00");
             if (time == null)
             {
                 time = "0001:001:00:00:00";
@@ -75,13 +73,11 @@ namespace _911Health
                 // The tag gets 0 for Ok or 1 for Alarm. Unknown is only the starting value, so the
                 // first check always logs a change.
                 itemValue.Value = NewStatus;
-                ArrayList values = new ArrayList();
-                values.Add(itemValue);
 
                 // A failed write still disconnects, so the next tick can connect again.
                 try
                 {
-                    opcDaServer.Write((Opc.Da.ItemValue[])values.ToArray(typeof(Opc.Da.ItemValue)));
+                    opcDaServer.Write(new[] { itemValue });
                 }
                 finally
                 {

@@ -1,8 +1,7 @@
 namespace Specter.Stingray.Source.iFIX.Business.Enumerations
 {
     /// <summary>
-    /// This is declared in a namespace other than its folder's, so callers need their own using for
-    /// it. Every member has an explicit value, so casting an integer code to this enum depends on
+    /// Every member has an explicit value, so casting an integer code to this enum depends on
     /// these exact numbers. Reordering members changes nothing, but editing a value changes which
     /// name a code maps to. All values are distinct, so ToString and Enum.Parse stay unambiguous;
     /// keep them distinct. Ok is 0, so a default or never-assigned value reads as Ok. A code that
