@@ -98,7 +98,9 @@ namespace Tests
 
         public void Dispose()
         {
-            if (!_process.HasExited) _process.Kill();
+            // The outbound bridge's pipe loop ends its process on Linux, maybe between the check and Kill.
+            try { if (!_process.HasExited) _process.Kill(); }
+            catch (InvalidOperationException) { }
             _process.WaitForExit();
             Directory.Delete(_folder, true);
         }
