@@ -98,8 +98,8 @@ namespace Tests
 
         public void Dispose()
         {
-            // The outbound bridge's pipe loop ends its process on Linux, maybe between the check and Kill.
-            try { if (!_process.HasExited) _process.Kill(); }
+            // Kill throws for a program that has ended, as the outbound bridge's pipe loop ends its process on Linux.
+            try { _process.Kill(); }
             catch (InvalidOperationException) { }
             _process.WaitForExit();
             Directory.Delete(_folder, true);
